@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Projectile that follows its target every frame at 1.5 times speed.
+/// </summary>
+public class BulletForVisor : MonoBehaviour
+{
+    private Transform target;
+
+    public GameObject bullet;
+
+    public float speed = 5f;
+
+    public Vector3 LastKnowPosition = Vector3.zero;
+
+    public float CanSeeRange = 1f;
+    
+    void Update()
+    {
+        // Seek must be called before the first Update, since target is dereferenced here without a
+        // check.
+        Vector3 dir = target.position - transform.position;
+        float distanceThisFrame = speed * Time.deltaTime * 1.5f;
+        if(dir.magnitude <= distanceThisFrame)
+        {
+            HitTarget();
+            return;
+        }
+        transform.Translate(dir.normalized * distanceThisFrame, Space.World);
+       
+    }
+    public void Seek(Transform _target)
+    {
+        target = _target;
+        // Records where the target was when seeking started; it is not updated afterwards.
+        LastKnowPosition = target.position;
+    }
+    void HitTarget()
+    {
+        // Destroys the bullet reference, which may be a different object from this one.
+        Destroy(bullet);
+    }
+    private void OnDrawGizmos()
+    {
+        Gizmos.color = Color.white;
+        Gizmos.DrawWireSphere(transform.position, CanSeeRange);
+    }
+}
