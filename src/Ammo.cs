@@ -76,9 +76,8 @@ public class Ammo : MonoBehaviour
 
         if (state == BulletState.AOE )
         {
-            // The array from FindObjectsOfType cannot be cast to Health[] with as, so enemyHealth
-            // ends up null.
-            enemyHealth = FindObjectsOfType(typeof(EnemyController)) as Health[];
+            // The Health beside each enemy's EnemyController.
+            enemyHealth = System.Array.ConvertAll(FindObjectsOfType(typeof(EnemyController)), e => ((EnemyController)e).GetComponent<Health>());
         }
     }
 
@@ -109,7 +108,6 @@ public class Ammo : MonoBehaviour
                 AudioManager.instance.sfx2DSource.PlayOneShot(bulletExplosion);
             }
 
-            // isHit is never set in this class, so no damage is applied here.
             if (isHit)
             {
                 foreach (Health enemy in enemyHealth)
@@ -268,6 +266,7 @@ public class Ammo : MonoBehaviour
                 {
                     // AOE bullets do not die on hit; they grow every speedOfGrowing seconds until
                     // ColGrowUp disables them.
+                    isHit = true;
                     InvokeRepeating("ColGrowUp", 0, speedOfGrowing);
                     StartCoroutine(ImpactEff());
                 }

@@ -73,9 +73,7 @@ public class CameraController : MonoBehaviour {
                     look.z = Mathf.Clamp(look.z, backMaxPosotion, forwardMaxPosition);
                     transform.position = Vector3.Lerp(transform.position, look + startOffset, movement);
                 }
-                // The else below belongs only to this z check, so when x is out of range and z is
-                // in range, the unclamped lerp still runs after the clamped one in the same frame.
-                if (look.z >= forwardMaxPosition || look.z <= backMaxPosotion)
+                else if (look.z >= forwardMaxPosition || look.z <= backMaxPosotion)
                 {
                     look.x = Mathf.Clamp(look.x, leftMaxPosition, rightMaxPosition);
                     look.z = Mathf.Clamp(look.z, backMaxPosotion, forwardMaxPosition);

@@ -83,6 +83,7 @@ public class Menu : MonoBehaviour
         // Replaces whatever camera controller was assigned in the inspector with the first one
         // found in the scene.
         cameraController = FindObjectOfType<CameraController>();
+        cameraController.cameraState = (CameraController.CameraType)PlayerPrefs.GetInt("CameraState");
 
         if (cameraController.cameraState == CameraController.CameraType.Follow)
         {
@@ -359,6 +360,7 @@ public class Menu : MonoBehaviour
         {
             controlManager.currentState++;
         }
+        PlayerPrefs.SetInt("InputControl", (int)controlManager.currentState);
 
 
         if (controlManager.currentState == InputManager.InputControl.virtualJoystickLeft || controlManager.currentState == InputManager.InputControl.virtualJoystickRight)
@@ -415,6 +417,7 @@ public class Menu : MonoBehaviour
             default:
                 break;
         }
+        PlayerPrefs.SetInt("InputControl", (int)controlManager.currentState);
     }
     #endregion
     #region CameraChanger
@@ -439,6 +442,7 @@ public class Menu : MonoBehaviour
             default:
                 break;
         }
+        PlayerPrefs.SetInt("CameraState", (int)cameraController.cameraState);
         
         if (!AudioManager.instance.sfx2DSource.mute)
         {
