@@ -23,6 +23,7 @@ public class EnemyController : MonoBehaviour
     public void GameStart()
     {
         isStarted = true;
+        fireCountdown = cooldown;
     }
 
     private void Update()

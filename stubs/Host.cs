@@ -43,6 +43,7 @@ namespace UnityEngine
             activeScene = ""; pendingScene = null; QuitRequested = false;
             Input.Set(false, false, Vector3.zero, TouchPhase.Began);
             Social.Reset();
+            PlayerPrefs.Forget();
         }
 
         /// <summary>Loads a scene now, as at the end of a frame.</summary>
@@ -79,6 +80,11 @@ namespace UnityEngine
                 if (p.rate < 0) invokes.Remove(p); else p.due += p.rate;
                 if (Live(p.owner)) Call(p.owner, p.method);
             }
+            EndFrame();
+        }
+
+        static void EndFrame()
+        {
             foreach (var d in pendingDestroys.ToArray())
                 if (d.at <= time + 1e-6) { pendingDestroys.Remove(d); DestroyNow(d.obj); }
             if (pendingScene != null) { string s = pendingScene; pendingScene = null; Load(s); }
@@ -117,7 +123,9 @@ namespace UnityEngine
         {
             Button button = Find(objectName)?.GetComponent<Button>();
             if (button == null || !button.enabled || !button.interactable) return false;
+            // As the event system does in a frame's update: a scene the click loads is loaded at its end.
             button.onClick.Invoke();
+            EndFrame();
             return true;
         }
 

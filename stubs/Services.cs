@@ -98,6 +98,7 @@ namespace UnityEngine
             }
         }
 
+        internal static void Forget() => loadedFrom = null;
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
