@@ -70,6 +70,9 @@ public class JobTests : GameTest
         Assert.Equal(new[] { "INPUT: DPAD + TAP RIGHT", "INPUT: DUAL VIRTUAL DPADS", "INPUT: DPAD + TAP LEFT" }, seen);
         Click("Side");
         Assert.Equal("RIGHT", Label("SideText"));
+        Assert.Equal(1, PlayerPrefs.GetInt("InputControl"));
+        Click("Side");
+        Click("Control");
         Play();
         Assert.True(Shown("RightStick"));
         Assert.False(Shown("LeftStick") || Shown("DualMove"));

@@ -136,13 +136,16 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void TheCameraStaysWithinItsLimits()
+    public void TheCameraEasesOnceAFrameTowardItsLimit()
     {
         Play();
         MoveTo(Player, 200, 0);
-        Host.Run(10);
-        float x = Find("Main Camera").transform.position.x;
-        Assert.InRange(x, 1, 40);
+        CameraController camera = Find<CameraController>("Main Camera");
+        float x = camera.transform.position.x;
+        Host.Frame();
+        Assert.Equal(x + (camera.rightMaxPosition - x) * camera.cameraLerpDelay * Host.FrameTime, camera.transform.position.x, 4);
+        Host.Run(20);
+        Assert.InRange(camera.transform.position.x, 30, camera.rightMaxPosition);
     }
 
     [Fact]
