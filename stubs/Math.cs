@@ -31,7 +31,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 lhs, Vector3 rhs) => !(lhs == rhs);
         public override bool Equals(object other) => other is Vector3 v && v == this;
         public override int GetHashCode() => (x, y, z).GetHashCode();
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Vector2

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Impulse }
+    public enum ForceMode { Impulse }
 
     public class Collider : Component
     {
@@ -39,7 +39,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public float mass = 1;
         public Vector3 velocity;
-        public void AddForce(Vector3 force, ForceMode mode) => velocity += mode == ForceMode.Impulse ? force / mass : force * (Host.FrameTime / mass);
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += force / mass;
     }
 
     public class Collision

@@ -22,7 +22,7 @@ namespace UnityEngine
         public static float deltaTime => Host.FrameTime * timeScale;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended }
 
     public struct Touch
     {
@@ -125,7 +125,7 @@ namespace UnityEngine
     public sealed class Sprite : Object { public Sprite(string name) { this.name = name; } }
     public sealed class AudioClip : Object { public AudioClip(string name) { this.name = name; } }
     public sealed class AnimationClip : Object { public AnimationClip(string name) { this.name = name; } }
-    public sealed class AnimationState { public float speed { get; set; } = 1; public float time { get; set; } }
+    public sealed class AnimationState { public float speed { get; set; } public float time { get; set; } }
 
     public sealed class Animation : Behaviour
     {
@@ -161,7 +161,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene { public string name { get; internal set; } }
 
