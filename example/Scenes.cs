@@ -73,6 +73,7 @@ public static class Scenes
         GCSocial social = Add<GCSocial>(Obj("GCSocial"));
         menu.controlManager = input;
         menu.bgImageView = Img(canvas, "Background");
+        menu.bgImageView.sprite = new Sprite("background");
         menu.iphoneSprite = new Sprite("iphone background");
         menu.buttonSound = Clip("click");
         menu.menuAudio = Clip("menu theme");
@@ -226,6 +227,7 @@ public static class Scenes
         // The player's tank, its tower, and the point a boost tower goes to.
         GameObject player = Obj("Player", null, 0, 1, 0, "Player");
         Collider<SphereCollider>(player).radius = 1.5f;
+        Add<Rigidbody>(player, r => r.isKinematic = true);
         GameObject tower = Obj("Tower", player.transform, 0, 2, 0, "Tower");
         Shooting shooting = Tower(tower, "Normal", shell.gameObject);
         Add<Animation>(tower).clip = new AnimationClip("recoil");
