@@ -197,7 +197,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour b)
                 {
                     if (Live(b)) Disable(b);
-                    b.generation++;
                     if (b.awoken) Call(b, "OnDestroy");
                     behaviours.Remove(b);
                 }
@@ -223,7 +222,7 @@ namespace UnityEngine
 
             public void Step()
             {
-                if (owner.destroyed || owner.generation != generation || !Live(owner)) { routines.Remove(this); return; }
+                if (owner.generation != generation || !Live(owner)) { routines.Remove(this); return; }
                 if (frame < readyFrame || time + 1e-6 < untilScaled || realTime + 1e-6 < untilReal) return;
                 if (!Advance()) routines.Remove(this);
             }

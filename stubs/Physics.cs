@@ -59,18 +59,17 @@ namespace UnityEngine
     {
         internal static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
-        static IEnumerable<Collider> Live() =>
-            Host.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>()).ToArray();
+        static T[] Active<T>() => Host.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in Host.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Rigidbody>()).ToArray())
+            foreach (Rigidbody rb in Active<Rigidbody>())
             {
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += new Vector3(0, -9.81f * dt, 0);
                 rb.transform.position += rb.velocity * dt;
             }
-            Collider[] all = Live().ToArray();
+            Collider[] all = Active<Collider>();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
@@ -117,7 +116,7 @@ namespace UnityEngine
             hitInfo = default;
             hitInfo.distance = float.PositiveInfinity;
             Vector3 d = direction.normalized;
-            foreach (Collider c in Live())
+            foreach (Collider c in Active<Collider>())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 RaycastHit hit;
