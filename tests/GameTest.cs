@@ -27,6 +27,14 @@ public abstract class GameTest : IDisposable
     /// <summary>A level, run until the count-down is over and the enemies have started.</summary>
     protected static void Play(string level = "Example") { Start(level); Host.Run(5.5f); }
 
+    /// <summary>A level played until the player's tank is dead and the game-over panel is up.</summary>
+    protected static void Lose(string level = "Example")
+    {
+        Play(level);
+        Player.GetComponent<Health>().ApplyDamage(3);
+        Host.Run(2.5f);
+    }
+
     protected static void Click(string name) { Assert.True(Host.Click(name), "click " + name); Host.Run(0.04f); }
 
     protected static GameObject Find(string name) => Host.Find(name);

@@ -262,9 +262,7 @@ public class JobTests : GameTest
     [Fact]
     public void J16_LoseShowsGameOverAndSavesNoLowScore()
     {
-        Play();
-        Player.GetComponent<Health>().ApplyDamage(3);
-        Host.Run(2.5f);
+        Lose();
         Assert.True(Shown("GameOverPanel"));
         Assert.False(Shown("WinPanel"));
         Assert.False(System.IO.File.Exists(Application.persistentDataPath + "/score.save"));
@@ -275,9 +273,7 @@ public class JobTests : GameTest
     {
         PlayerPrefs.SetInt("_levelsPlayed", 2);
         int shown = AdColony.Ads.Shown;
-        Play();
-        Player.GetComponent<Health>().ApplyDamage(3);
-        Host.Run(1.5f);
+        Lose();
         Assert.Equal(shown + 1, AdColony.Ads.Shown);
         Assert.Equal(3, PlayerPrefs.GetInt("_levelsPlayed"));
     }
@@ -309,10 +305,7 @@ public class JobTests : GameTest
         Click("Pause");
         Click("PauseMenu");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Start("1");
-        Host.Run(5.5f);
-        Player.GetComponent<Health>().ApplyDamage(3);
-        Host.Run(2.5f);
+        Lose("1");
         Click("LoseRetry");
         Assert.Equal("1", SceneManager.GetActiveScene().name);
         Assert.True(Player.activeSelf);

@@ -36,13 +36,6 @@ public class RuleTests : GameTest
         Assert.Equal(0, ScoreKeeper.Keeper.TotalScore);
     }
 
-    static void Lose()
-    {
-        Play();
-        Player.GetComponent<Health>().ApplyDamage(3);
-        Host.Run(2.5f);
-    }
-
     [Fact]
     public void TheLevelCounterGoesBackTo1AfterTheAd()
     {
