@@ -340,13 +340,20 @@ public class Menu : MonoBehaviour
     #region ChoseControleStyle
 
     /// <summary>
-    /// Cycles dual, then left, then right, then back to dual.
+    /// Cycles dual, then left, then right, then back to dual; from left it steps two values,
+    /// skipping the value that sits between left and dual in the enum.
     /// </summary>
     public void ChangeJoystick()
     {
         if (controlManager.currentState == InputManager.InputControl.doubleVirtualJoystick)
         {
             controlManager.currentState = InputManager.InputControl.virtualJoystickLeft;
+        }
+
+        else if (controlManager.currentState == InputManager.InputControl.virtualJoystickLeft)
+        {
+            controlManager.currentState++;
+            controlManager.currentState++;
         }
 
         else

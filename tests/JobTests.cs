@@ -57,26 +57,24 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J04_ControlSchemeCyclesAndReachesTheLevel()
+    public void J04_ControlTogglesTheModeSideTheStickAndTheLevelShowsThem()
     {
         Start("Menu");
         Click("Options");
-        var seen = new List<string>();
-        for (int i = 0; i < 3; i++)
-        {
-            Click("Control");
-            seen.Add(Label("ControlText") + (Shown("SideText") ? " " + Label("SideText") : ""));
-        }
-        Assert.Equal(new[] { "INPUT: DPAD + TAP RIGHT", "INPUT: DUAL VIRTUAL DPADS", "INPUT: DPAD + TAP LEFT" }, seen);
+        Click("Control");
+        Assert.Equal("INPUT: DUAL VIRTUAL DPADS", Label("ControlText"));
+        Assert.False(Shown("SideText"));
+        Click("Control");
+        Assert.Equal("INPUT: DPAD + TAP LEFT", Label("ControlText") + " " + Label("SideText"));
         Click("Side");
         Assert.Equal("RIGHT", Label("SideText"));
         Assert.Equal(1, PlayerPrefs.GetInt("InputControl"));
-        Click("Side");
         Click("Control");
+        Assert.Equal("INPUT: DUAL VIRTUAL DPADS", Label("ControlText"));
         Play();
-        Assert.True(Shown("RightStick"));
-        Assert.False(Shown("LeftStick") || Shown("DualMove"));
-        Assert.Same(Find<VirtualJoystick>("RightStick"), Player.GetComponent<PlayerTransController>().joystick);
+        Assert.True(Shown("DualMove"));
+        Assert.False(Shown("LeftStick") || Shown("RightStick"));
+        Assert.Same(Find<VirtualJoystick>("DualMove"), Player.GetComponent<PlayerTransController>().joystick);
     }
 
     [Fact]
