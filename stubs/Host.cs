@@ -142,6 +142,10 @@ namespace UnityEngine
                 Button b = go.GetComponent<Button>();
                 if (b != null && b.enabled && b.interactable) sb.Append('[').Append(go.name).Append("]\n");
             }
+            var active = objects.Where(o => o.activeInHierarchy).ToList();
+            foreach (GameObject go in active.Where(o => o.GetComponent<Image>() != null)) sb.Append('(').Append(go.name).Append(")\n");
+            foreach (GameObject go in active.Where(o => o.tag == "Player" || o.tag == "Enemy"))
+                sb.Append(go.name).Append(FormattableString.Invariant($" at {go.transform.position.x:0.0}, {go.transform.position.z:0.0}\n"));
             return sb.ToString();
         }
 
