@@ -132,17 +132,18 @@ namespace UnityEngine
         /// <summary>The first active object of that name, in creation order.</summary>
         public static GameObject Find(string objectName) => objects.Find(go => go.name == objectName && go.activeInHierarchy);
 
-        /// <summary>The scene's name, every active Text as "name: text", every clickable button as [name].</summary>
+        /// <summary>The scene's name, every active Text as "name: text", every clickable button as [name],
+        /// every active Image as (name), every active tank as "name at X, Z".</summary>
         public static string Screen()
         {
             var sb = new StringBuilder("== " + activeScene + " ==\n");
-            foreach (GameObject go in objects.Where(o => o.activeInHierarchy))
+            var active = objects.Where(o => o.activeInHierarchy).ToList();
+            foreach (GameObject go in active)
             {
                 foreach (Text t in go.components.OfType<Text>()) sb.Append(go.name).Append(": ").Append(t.text?.Replace("\n", " ")).Append('\n');
                 Button b = go.GetComponent<Button>();
                 if (b != null && b.enabled && b.interactable) sb.Append('[').Append(go.name).Append("]\n");
             }
-            var active = objects.Where(o => o.activeInHierarchy).ToList();
             foreach (GameObject go in active.Where(o => o.GetComponent<Image>() != null)) sb.Append('(').Append(go.name).Append(")\n");
             foreach (GameObject go in active.Where(o => o.tag == "Player" || o.tag == "Enemy"))
                 sb.Append(go.name).Append(FormattableString.Invariant($" at {go.transform.position.x:0.0}, {go.transform.position.z:0.0}\n"));
