@@ -95,11 +95,10 @@ public class Ammo : MonoBehaviour
     void ColGrowUp()
     {
         gameObject.transform.localScale += new Vector3(sizeOfGrowingSteps, sizeOfGrowingSteps, sizeOfGrowingSteps);
-        // With step 0.5 the radius reaches 25 exactly only if it starts at a multiple of 0.5;
-        // otherwise the equality never holds and the growth never stops.
+        // Stops on the first step that reaches 25, whatever the start radius and step size.
         col.radius += sizeOfGrowingSteps;
 
-        if (col.radius == 25)
+        if (col.radius >= 25)
         {
             CancelInvoke();
             gameObject.SetActive(false);

@@ -155,13 +155,18 @@ public class BoostsI : MonoBehaviour
         AtkSpeed.cooldown = 0.5f;
         if (AtkSpeed.recoil == null)
         {
-            AtkSpeed.recoil = FindObjectOfType<Shooting>().GetComponent<Animation>();
+            AtkSpeed.recoil = AtkSpeed.GetComponent<Animation>();
         }
     }
     public bool isBoost;
     private IEnumerator GetBackNormalTrunk()
     {
+        // A later boost that replaced this one has its own timer, so this one leaves it running.
+        Boost boost = activeBoost;
         yield return new WaitForSecondsRealtime(BoostWorkTime);
-        NormalReset();
+        if (boost == activeBoost || activeBoost.currentState == BoostState.Defence)
+        {
+            NormalReset();
+        }
     }
 }

@@ -17,9 +17,8 @@ public class BulletForVisor : MonoBehaviour
     
     void Update()
     {
-        // Seek must be called before the first Update, since target is dereferenced here without a
-        // check.
-        Vector3 dir = target.position - transform.position;
+        // Heads for the target, or for where it was at Seek once it is destroyed.
+        Vector3 dir = (target != null ? target.position : LastKnowPosition) - transform.position;
         float distanceThisFrame = speed * Time.deltaTime * 1.5f;
         if(dir.magnitude <= distanceThisFrame)
         {
@@ -32,7 +31,8 @@ public class BulletForVisor : MonoBehaviour
     public void Seek(Transform _target)
     {
         target = _target;
-        // Records where the target was when seeking started; it is not updated afterwards.
+        // Records where the target was when seeking started; Update falls back to it once the target
+        // is destroyed.
         LastKnowPosition = target.position;
     }
     void HitTarget()

@@ -154,9 +154,8 @@ public class GameController : MonoBehaviour
 
         StartCoroutine(CountToStart());
 
-        // A lambda is added on every scene load and never removed, so handlers pile up on the
-        // static event.
-        EventManager.OnGameMenuButtonClicked += name => SceneManager.LoadScene(name);
+        // Added on every level load and removed in OnDestroy, so only the live level's handler runs.
+        EventManager.OnGameMenuButtonClicked += LoadScene;
         // Restores normal time in case a previous scene left the game paused.
         Time.timeScale = 1;
 
@@ -166,6 +165,8 @@ public class GameController : MonoBehaviour
         countingText.rectTransform.position = new Vector2(countingText.transform.position.x, countingText.transform.position.y + 65f);
 
     }
+
+    private static readonly EventManager.GameMenuButtonClickedDelegate LoadScene = name => SceneManager.LoadScene(name);
 
     private Transform Player;
 
@@ -439,6 +440,7 @@ public class GameController : MonoBehaviour
 
     private void OnDestroy()
     {
+        EventManager.OnGameMenuButtonClicked -= LoadScene;
         if (AudioManager.instance != null)
         {
             // The audio manager is destroyed with the level, so each scene must supply its own.

@@ -47,9 +47,8 @@ public class GrowExplosionRadius : MonoBehaviour
     {
         bullet.transform.localScale += new Vector3(sizeOfGrowingSteps, sizeOfGrowingSteps, sizeOfGrowingSteps);
         col.radius += sizeOfGrowingSteps;
-        // Exact float comparison: only stops if radius steps land exactly on 25, e.g. from 0 in
-        // 0.5 steps after 50 calls; other step sizes keep growing.
-        if (col.radius == 25f)
+        // Stops on the first step that reaches maxRadius, whatever the start radius and step size.
+        if (col.radius >= maxRadius)
         {
             CancelInvoke();
             gameObject.SetActive(false);

@@ -61,11 +61,12 @@ public class Health : MonoBehaviour
 
         set
         {
+            bool wasAlive = healthPoints > 0;
             healthPoints = value;
 
-            // Every write at or below zero triggers the death sequence, so a second hit on an
-            // already dead tank repeats the effect, sound and score.
-            if (healthPoints <= 0 && gameObject != null)
+            // Only the write that takes the tank from alive to zero or below triggers the death
+            // sequence, so a second hit on a dying or dead tank repeats no effect, sound or score.
+            if (wasAlive && healthPoints <= 0 && gameObject != null)
             {
 
                 GameObject temp = Instantiate(TankDieEffect, transform.position, transform.rotation);

@@ -42,9 +42,10 @@ public class KuboomK : MonoBehaviour
         }
         if (playerInTerritory)
         {
-            // Runs every frame while the flag is set, starting a new coroutine each time until
-            // Kamikadze is destroyed.
+            // Starts one Kaboom per entry into the trigger; the flag is cleared so the next frame
+            // starts none.
             StartCoroutine(Kaboom());
+            playerInTerritory = false;
             if(Kamikadze != null) { anor.speed = 3f; }
 
         }

@@ -43,6 +43,8 @@ public class Menu : MonoBehaviour
     public Sprite iphoneSprite;
     #endregion
 
+    private EventManager.GameMenuButtonClickedDelegate method;
+
     private void Awake()
     {
         #region SbackGround Image Settings
@@ -61,7 +63,6 @@ public class Menu : MonoBehaviour
             ChangeJoystick();
         }
 
-        EventManager.GameMenuButtonClickedDelegate method;
         // Saves the score before loading, so the save is written while the current scene is still
         // loaded.
         method = delegate (string name)
@@ -69,8 +70,7 @@ public class Menu : MonoBehaviour
             ScoreKeeper.Keeper.Save();
             SceneManager.LoadScene(name);
         };
-        // This handler is added on every Awake and never removed in this class, so each menu load
-        // adds one more handler to the event.
+        // This handler is added on every Awake and removed in OnDestroy.
         EventManager.OnGameMenuButtonClicked += method;
        
             MyAds.MainAdContinueSystem = AdFirst.AdColony;
@@ -132,15 +132,13 @@ public class Menu : MonoBehaviour
             }
         }
         #region Joystick text
-        // This branch runs only when controlManager is null, so the access inside it would throw.
-        if (controlManager == null)
+        if (controlManager != null)
         {
             controlManager.currentState = (InputManager.InputControl)PlayerPrefs.GetInt("InputControl");
         }
 
-        // Stored values 0, 1 and 2 map to left, right and dual joysticks; any other value, or no
-        // stored value, leaves currentState unchanged except that a missing key reads as 0, which
-        // means left.
+        // Stored values 0, 1 and 2 map to left, right and dual joysticks; any other value is cast
+        // as it is above, and a missing key reads as 0, which means left.
         if (PlayerPrefs.GetInt("InputControl") == 0)
         {
             controlManager.currentState = InputManager.InputControl.virtualJoystickLeft;
@@ -453,6 +451,7 @@ public class Menu : MonoBehaviour
 
     void OnDestroy()
     {
+        EventManager.OnGameMenuButtonClicked -= method;
         #region Object Destroyer
         // Destroys the audio manager object whenever the menu is destroyed, and clears the static
         // reference so later code can test it for null.

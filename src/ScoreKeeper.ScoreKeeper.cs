@@ -50,7 +50,7 @@ public class ScoreKeeper : MonoBehaviour
         if (FindObjectOfType<PlayerTransController>() != null)
         {
             healthPoint = FindObjectOfType<PlayerTransController>().GetComponent<Health>();
-            // Adds the remaining health bonus when the level is won; the handler is never removed.
+            // Adds the remaining health bonus when the level ends; OnDestroy removes the handler.
             GameController.WinOverStatic += HealthSaved;
         }
 
@@ -157,10 +157,10 @@ public class ScoreKeeper : MonoBehaviour
 
     public void HighScore()
     {
-        // Totals are only added when more than one level score exists; each call adds onto the
-        // previous TotalScore.
+        // Totals are only summed when more than one level score exists; each call sums afresh.
         if (System.IO.File.Exists(Application.persistentDataPath + "/score.save") && playerScore != null && playerScore.Keys != null && playerScore.Count > 1)
         {
+            TotalScore = 0;
             foreach (var player in playerScore.Keys)
             {
                 TotalScore += playerScore[player];
@@ -171,5 +171,10 @@ public class ScoreKeeper : MonoBehaviour
     public void Save()
     {
         SaveLoadManager.SaveScore(playerScore);
+    }
+
+    private void OnDestroy()
+    {
+        GameController.WinOverStatic -= HealthSaved;
     }
 }

@@ -31,9 +31,10 @@ public class SelfSacrifice : MonoBehaviour
     {
         if(playerInTerritory)
         {
-            // Runs every frame while the flag is set, so several Kaboom coroutines are started
-            // before the first one finishes.
+            // Starts one Kaboom per entry into the trigger; the flag is cleared so the next frame
+            // starts none.
             StartCoroutine(Kaboom());
+            playerInTerritory = false;
         }
     }
 

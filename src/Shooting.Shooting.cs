@@ -216,7 +216,7 @@ public class Shooting : MonoBehaviour
         while(true)
         {
             // For only Normal Joystick different from Shooting Joystick
-            if (controlManager.currentState == InputManager.InputControl.virtualJoystickLeft || controlManager.currentState == InputManager.InputControl.virtualJoystickRight)
+            if (shootAvailable && (controlManager.currentState == InputManager.InputControl.virtualJoystickLeft || controlManager.currentState == InputManager.InputControl.virtualJoystickRight))
             {
                 // Releasing the primary touch fires only when it was not a joystick touch; a
                 // second touch going down also fires.
@@ -234,7 +234,7 @@ public class Shooting : MonoBehaviour
                 }
             }
             // For Double Virtual joystick
-            else if (controlManager.currentState == InputManager.InputControl.doubleVirtualJoystick)
+            else if (shootAvailable && controlManager.currentState == InputManager.InputControl.doubleVirtualJoystick)
             {
                 // With two joysticks, a release that was part of a swipe on the shooting joystick
                 // does not fire.

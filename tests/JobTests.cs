@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -205,12 +206,13 @@ public class JobTests : GameTest
         Player.GetComponent<Health>().ApplyDamage(1);
         Assert.True(Shown("Heart2") && !Shown("Heart3"));
         Find<Health>("EnemyTank").ApplyDamage(3);
+        Find<Health>("EnemyTank").ApplyDamage(1);
         Light flash = Find("EnemyTank").transform.GetChild(0).GetComponent<Light>();
         Assert.True(flash.enabled);
         Host.Run(0.2f);
         Assert.False(Shown("EnemyTank"));
         Assert.True(Shown("TankDieEffect(Clone)"));
-        Assert.Contains("die", OneShots);
+        Assert.Single(OneShots, clip => clip == "die");
         Assert.Equal(30, ScoreKeeper.Keeper.score);
     }
 
@@ -299,7 +301,9 @@ public class JobTests : GameTest
     [Fact]
     public void J19_PanelButtonsGoToTheMenuOrRetry()
     {
+        int Handlers(System.Type type, string name) => ((System.Delegate)type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))?.GetInvocationList().Length ?? 0;
         Play();
+        int menuHandlers = Handlers(typeof(EventManager), "OnGameMenuButtonClicked"), winHandlers = Handlers(typeof(GameController), "WinOverStatic");
         Click("Pause");
         Click("PauseMenu");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
@@ -307,6 +311,8 @@ public class JobTests : GameTest
         Click("LoseRetry");
         Assert.Equal("1", SceneManager.GetActiveScene().name);
         Assert.True(Player.activeSelf);
+        Assert.Equal(menuHandlers, Handlers(typeof(EventManager), "OnGameMenuButtonClicked"));
+        Assert.Equal(winHandlers, Handlers(typeof(GameController), "WinOverStatic"));
     }
 
     [Fact]
@@ -360,6 +366,8 @@ public class JobTests : GameTest
     {
         SaveLoadManager.SaveScore(new Dictionary<string, int> { ["1"] = 50, ["2"] = 70 });
         Start("Menu");
+        Assert.Equal(120, ScoreKeeper.Keeper.TotalScore);
+        ScoreKeeper.Keeper.HighScore();
         Assert.Equal(120, ScoreKeeper.Keeper.TotalScore);
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -115,6 +116,45 @@ public class RuleTests : GameTest
         Host.Run(1);
         Assert.Equal("Shell", tower.projectile.name);
         Assert.False(Shown("AOEIcon"));
+    }
+
+    [Fact]
+    public void ALaterBoostKeepsItsWholeTime()
+    {
+        Play();
+        BoostsI.BoostWorkTime = 1;
+        MoveTo(Player, -8, 0);
+        Host.Run(0.5f);
+        MoveTo(Player, 8, -8);
+        Host.Run(0.8f);
+        Shooting tower = Find<Shooting>("Tower");
+        Assert.Equal("AOEShell", tower.projectile.name);
+        Host.Run(0.5f);
+        Assert.Equal("Shell", tower.projectile.name);
+    }
+
+    [Fact]
+    public void AnAoeShellOffTheHalfStepsStillBlowsUpAt25()
+    {
+        Play();
+        MoveTo(Player, 8, -8);
+        Host.Run(0.2f);
+        MoveTo(Player, 0, 0);
+        Ammo aoe = Find<Shooting>("Tower").projectile.GetComponent<Ammo>();
+        ((SphereCollider)typeof(Ammo).GetField("col", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aoe)).radius = 0.3f;
+        TapGround(0, 15);
+        Host.Run(3.5f);
+        Assert.Equal(2, Hp("EnemyTank"));
+    }
+
+    [Fact]
+    public void AKamikazeWithAnotherBodyBlowsUpOnce()
+    {
+        Play();
+        Find<KuboomK>("Kamikaze").Kamikadze = Find("Mine");
+        MoveTo(Find("Kamikaze"), 2, 0);
+        Host.Run(1);
+        Assert.Equal(2, Hp("Player"));
     }
 
     [Fact]
