@@ -157,10 +157,10 @@ public class Ammo : MonoBehaviour
 
             if (Physics.Raycast(ray, out hit, range, collisionMask))
             {
-                Vector3 reflectPos = Vector3.Reflect(ray.direction, hit.normal);
+                Vector3 reflectDir = Vector3.Reflect(ray.direction, hit.normal);
                 // Converts the reflected direction into a Y rotation where 0 degrees points along
                 // +Z; for example, a reflection along +X gives 90 - 0 = 90.
-                float rotation = 90 - Mathf.Atan2(reflectPos.z, reflectPos.x) * Mathf.Rad2Deg;
+                float rotation = 90 - Mathf.Atan2(reflectDir.z, reflectDir.x) * Mathf.Rad2Deg;
                 transform.eulerAngles = new Vector3(0, rotation, 0);
                 ricTarget -= 1;
             }
@@ -197,17 +197,17 @@ public class Ammo : MonoBehaviour
             if (target != null)
             {
                 Vector3 dir = target.position - transform.position;
-                float extraSpeed = speed * Time.deltaTime;
+                float distanceThisFrame = speed * Time.deltaTime;
                 if (state == BulletState.Visor)
                 {
-                    transform.Translate(dir.normalized * extraSpeed, Space.World);
+                    transform.Translate(dir.normalized * distanceThisFrame, Space.World);
                 }
 
                 else if (state == BulletState.PTUR)
                 {
                     // PTUR moves at half speed, 20 units per second at the default 40, and faces
                     // the target each frame.
-                    transform.Translate(dir.normalized * extraSpeed / 2, Space.World);
+                    transform.Translate(dir.normalized * distanceThisFrame / 2, Space.World);
                     Seek(target);
                 }
             }
@@ -273,8 +273,8 @@ public class Ammo : MonoBehaviour
                 else
                 {
                     enemy = other.gameObject.GetComponent<Transform>();
-                    Health cont = other.gameObject.GetComponent<Health>();
-                    cont.ApplyDamage(MaxDamage);
+                    Health health = other.gameObject.GetComponent<Health>();
+                    health.ApplyDamage(MaxDamage);
                     StartCoroutine(ImpactEff());
                     StartCoroutine(BulletDie());
                 }

@@ -18,7 +18,7 @@ public class BoostsI : MonoBehaviour
 
     private Health PlayerHealth;
 
-    private Shooting AtkSpeed;
+    private Shooting playerShooting;
 
     public GameObject normalProjectile ;
 
@@ -37,10 +37,10 @@ public class BoostsI : MonoBehaviour
     {
         PlayerHealth = GameObject.FindGameObjectWithTag("Player").gameObject.GetComponent<Health>();
         player = GetComponent<PlayerTransController>();
-        AtkSpeed = GameObject.FindGameObjectWithTag("Tower").GetComponent<Shooting>();
+        playerShooting = GameObject.FindGameObjectWithTag("Tower").GetComponent<Shooting>();
         if (gameObject.CompareTag("boostedTower"))
         {
-            AtkSpeed = GameObject.FindGameObjectWithTag("boostedTower").GetComponent<Shooting>();
+            playerShooting = GameObject.FindGameObjectWithTag("boostedTower").GetComponent<Shooting>();
         }
         // Static, so it is put back to 15 seconds whenever a BoostsI wakes up, overriding any
         // value left from before.
@@ -60,11 +60,11 @@ public class BoostsI : MonoBehaviour
         {
             AudioManager.instance.sfx2DSource.PlayOneShot(pickup);
         }
-        if (AtkSpeed.recoil == null)
+        if (playerShooting.recoil == null)
         {
             // Restores the recoil animation from whichever Shooting is found first, since
             // NormalReset can clear it.
-            AtkSpeed.recoil = FindObjectOfType<Shooting>().GetComponent<Animation>();
+            playerShooting.recoil = FindObjectOfType<Shooting>().GetComponent<Animation>();
         }
         if (!isBoost)
         {
@@ -89,16 +89,16 @@ public class BoostsI : MonoBehaviour
             // Reads the first Shooting found in the scene, expected to be the new turret because
             // the default tower was just deactivated.
             boostedTower = FindObjectOfType<Shooting>().GetComponent<Transform>();
-            Transform InstansPlace = GameObject.FindGameObjectWithTag("InstansForTowerPlayer").transform;
-            trunk.transform.position = InstansPlace.position;
-            trunk.transform.rotation = InstansPlace.rotation;
+            Transform towerPlace = GameObject.FindGameObjectWithTag("InstansForTowerPlayer").transform;
+            trunk.transform.position = towerPlace.position;
+            trunk.transform.rotation = towerPlace.rotation;
             
         }
 
         if (activeBoost.projectile != null)
         {
-            AtkSpeed.projectile = null;
-            AtkSpeed.projectile = activeBoost.projectile;
+            playerShooting.projectile = null;
+            playerShooting.projectile = activeBoost.projectile;
         }
         player.speed = activeBoost.boostSpeed;
         PlayerHealth.HealthPoints += activeBoost.HP;
@@ -109,7 +109,7 @@ public class BoostsI : MonoBehaviour
         
         // Both terms are the same value, so this subtracts BoostSpeedShooting once; with cooldown
         // 0.5 and a bonus of 0.2 it becomes 0.3.
-        AtkSpeed.cooldown = AtkSpeed.cooldown - (activeBoost.BoostSpeedShooting + activeBoost.BoostSpeedShooting) / 2f ;
+        playerShooting.cooldown = playerShooting.cooldown - (activeBoost.BoostSpeedShooting + activeBoost.BoostSpeedShooting) / 2f ;
         // The timer uses real time, so pausing through timeScale does not pause the boost.
         StartCoroutine(GetBackNormalTrunk());
 
@@ -132,12 +132,12 @@ public class BoostsI : MonoBehaviour
         isBoost = false;
         if (normalProjectile != null)
         {
-            AtkSpeed.recoil = null;
-            AtkSpeed.projectile = null;
+            playerShooting.recoil = null;
+            playerShooting.projectile = null;
         }
 
 
-        AtkSpeed.projectile = normalProjectile;
+        playerShooting.projectile = normalProjectile;
         if (boostIcon != null)
         {
             boostIcon.gameObject.SetActive(false);
@@ -152,10 +152,10 @@ public class BoostsI : MonoBehaviour
         
         player.speed = 15;
         
-        AtkSpeed.cooldown = 0.5f;
-        if (AtkSpeed.recoil == null)
+        playerShooting.cooldown = 0.5f;
+        if (playerShooting.recoil == null)
         {
-            AtkSpeed.recoil = AtkSpeed.GetComponent<Animation>();
+            playerShooting.recoil = playerShooting.GetComponent<Animation>();
         }
     }
     public bool isBoost;

@@ -115,8 +115,8 @@ public class GameController : MonoBehaviour
     private List<EnemyController> enemyController;
     private int enemyesCount;
 
-    private PlayerTransController playerTC;
-    private Shooting playerS;
+    private PlayerTransController playerController;
+    private Shooting playerShooting;
 
     private void Awake()
     {
@@ -149,8 +149,8 @@ public class GameController : MonoBehaviour
             Debug.LogError("NO INPUT MANAGER");
         }
 
-        playerTC = FindObjectOfType<PlayerTransController>().GetComponent<PlayerTransController>();
-        playerS = FindObjectOfType<Shooting>().GetComponent<Shooting>();
+        playerController = FindObjectOfType<PlayerTransController>().GetComponent<PlayerTransController>();
+        playerShooting = FindObjectOfType<Shooting>().GetComponent<Shooting>();
 
         StartCoroutine(CountToStart());
 
@@ -260,13 +260,13 @@ public class GameController : MonoBehaviour
         countingText.gameObject.SetActive(false);
 
         //Player turn on
-        playerTC.SetJoystick();
+        playerController.SetJoystick();
 
-        playerS.StartGame();
+        playerShooting.StartGame();
         yield return null;
 
-        playerS.shootAvailable = true;
-        playerTC.isStarted = true;
+        playerShooting.shootAvailable = true;
+        playerController.isStarted = true;
 
         yield return new WaitForSeconds(0.3f);
 
@@ -290,7 +290,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    private void GetEvent()
+    private void RaiseWinOver()
     {
         if (WinOverStatic != null)
         {
@@ -302,22 +302,22 @@ public class GameController : MonoBehaviour
     {
         if (controlManager.currentState == InputManager.InputControl.doubleVirtualJoystick)
         {
-            if (playerTC != null)
+            if (playerController != null)
             {
-                playerTC.joystick.gameObject.SetActive(false);
+                playerController.joystick.gameObject.SetActive(false);
             }
 
-            if (playerS != null)
+            if (playerShooting != null)
             {
-                playerS.joystick.gameObject.SetActive(false);
+                playerShooting.joystick.gameObject.SetActive(false);
             }
         }
 
         else if (controlManager.currentState == InputManager.InputControl.virtualJoystickLeft || controlManager.currentState == InputManager.InputControl.virtualJoystickRight)
         {
-            if (playerTC != null)
+            if (playerController != null)
             {
-                playerTC.joystick.gameObject.SetActive(false);
+                playerController.joystick.gameObject.SetActive(false);
             }
         }
     }
@@ -348,7 +348,7 @@ public class GameController : MonoBehaviour
         }
 
         DisableJoysticks();
-        GetEvent();
+        RaiseWinOver();
         gameOverUI.SetActive(true);
     }
 
@@ -365,7 +365,7 @@ public class GameController : MonoBehaviour
         }
 
         DisableJoysticks();
-        GetEvent();
+        RaiseWinOver();
 
         // Each enemy is worth 30 points here; 5 enemies show 150.
         KilledEnemyes.text = (enemyesCount * 30).ToString();

@@ -69,10 +69,10 @@ public class Health : MonoBehaviour
             if (wasAlive && healthPoints <= 0 && gameObject != null)
             {
 
-                GameObject temp = Instantiate(TankDieEffect, transform.position, transform.rotation);
+                GameObject dieEffect = Instantiate(TankDieEffect, transform.position, transform.rotation);
                 // The death effect instance is destroyed after 2 seconds regardless of its own
                 // lifetime.
-                Destroy(temp, 2.0f);
+                Destroy(dieEffect, 2.0f);
 
                 if (!AudioManager.instance.sfx2DSource.mute)
                     AudioManager.instance.sfx2DSource.PlayOneShot(dieSound);

@@ -10,8 +10,8 @@ public class LevelManager : MonoBehaviour
     /// </summary>
     public static void Load(string name)
     {
-        GameObject clone = new GameObject("LevelManager");
-        LevelManager instance = clone.AddComponent<LevelManager>();
+        GameObject host = new GameObject("LevelManager");
+        LevelManager instance = host.AddComponent<LevelManager>();
         instance.StartCoroutine(instance.InnerLoad(name));
     }
 

@@ -43,7 +43,7 @@ public class Menu : MonoBehaviour
     public Sprite iphoneSprite;
     #endregion
 
-    private EventManager.GameMenuButtonClickedDelegate method;
+    private EventManager.GameMenuButtonClickedDelegate saveAndLoadScene;
 
     private void Awake()
     {
@@ -65,13 +65,13 @@ public class Menu : MonoBehaviour
 
         // Saves the score before loading, so the save is written while the current scene is still
         // loaded.
-        method = delegate (string name)
+        saveAndLoadScene = delegate (string name)
         {
             ScoreKeeper.Keeper.Save();
             SceneManager.LoadScene(name);
         };
         // This handler is added on every Awake and removed in OnDestroy.
-        EventManager.OnGameMenuButtonClicked += method;
+        EventManager.OnGameMenuButtonClicked += saveAndLoadScene;
        
             MyAds.MainAdContinueSystem = AdFirst.AdColony;
     }
@@ -451,7 +451,7 @@ public class Menu : MonoBehaviour
 
     void OnDestroy()
     {
-        EventManager.OnGameMenuButtonClicked -= method;
+        EventManager.OnGameMenuButtonClicked -= saveAndLoadScene;
         #region Object Destroyer
         // Destroys the audio manager object whenever the menu is destroyed, and clears the static
         // reference so later code can test it for null.

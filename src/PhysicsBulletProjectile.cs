@@ -41,24 +41,24 @@ public class PhysicsBulletProjectile : MonoBehaviour
 
     void UpdateTarget()
     {
-        GameObject[] enemies = GameObject.FindGameObjectsWithTag("Player");
+        GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
         float shortestDistance = Mathf.Infinity;
-        GameObject nearestEnemy = null;
-        foreach (GameObject enemy in enemies)
+        GameObject nearestPlayer = null;
+        foreach (GameObject player in players)
         {
-            float distanceToEnemy = Vector3.Distance(transform.position, enemy.transform.position);
-            if (distanceToEnemy < shortestDistance)
+            float distanceToPlayer = Vector3.Distance(transform.position, player.transform.position);
+            if (distanceToPlayer < shortestDistance)
             {
-                shortestDistance = distanceToEnemy;
-                nearestEnemy = enemy;
+                shortestDistance = distanceToPlayer;
+                nearestPlayer = player;
             }
         }
 
         // With no tagged players, shortestDistance stays Infinity and the target clears; a player
         // beyond AttackRange also clears it.
-        if (nearestEnemy != null && shortestDistance <= AttackRange)
+        if (nearestPlayer != null && shortestDistance <= AttackRange)
         {
-            target = nearestEnemy.transform;
+            target = nearestPlayer.transform;
         }
         else
         {

@@ -161,9 +161,9 @@ public class ScoreKeeper : MonoBehaviour
         if (System.IO.File.Exists(Application.persistentDataPath + "/score.save") && playerScore != null && playerScore.Keys != null && playerScore.Count > 1)
         {
             TotalScore = 0;
-            foreach (var player in playerScore.Keys)
+            foreach (var level in playerScore.Keys)
             {
-                TotalScore += playerScore[player];
+                TotalScore += playerScore[level];
             }
         }
     }

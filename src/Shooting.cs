@@ -315,7 +315,7 @@ public class Shooting : MonoBehaviour
     }
     #region Rotate & MouseStand
     // Mouse Position => Joystick Position Check
-    private void Check()
+    private void CheckJoystickTouch()
     {
         if (controlManager.currentState == InputManager.InputControl.virtualJoystickLeft)
         {
@@ -409,9 +409,9 @@ public class Shooting : MonoBehaviour
     
     private void Update()
     {
-        // Check must run first so isJoystick is current when choosing between the two aim methods.
-        Check();
-        TowerAimOnTouch();
+        // CheckJoystickTouch must run first so isJoystick is current when choosing between the two aim methods.
+        CheckJoystickTouch();
+        TowerAimWithJoystick();
 
         if (isJoystick)
         {
@@ -424,7 +424,7 @@ public class Shooting : MonoBehaviour
     }
 
     // ShootingJoyStick
-    private void TowerAimOnTouch()
+    private void TowerAimWithJoystick()
     {
         if (controlManager.currentState == InputManager.InputControl.doubleVirtualJoystick)
         {
