@@ -246,7 +246,7 @@ public class Ammo : MonoBehaviour
 
     private IEnumerator ImpactEff()
     {
-        GameObject effectIns = (GameObject)Instantiate(impactEffect, transform.position, transform.rotation);
+        Instantiate(impactEffect, transform.position, transform.rotation);
         yield return null;
     }
 

@@ -97,7 +97,6 @@ public class BoostsI : MonoBehaviour
 
         if (activeBoost.projectile != null)
         {
-            playerShooting.projectile = null;
             playerShooting.projectile = activeBoost.projectile;
         }
         player.speed = activeBoost.boostSpeed;
@@ -107,9 +106,7 @@ public class BoostsI : MonoBehaviour
             activeBoost.BoostHP[i].SetActive(true);
         }
         
-        // Both terms are the same value, so this subtracts BoostSpeedShooting once; with cooldown
-        // 0.5 and a bonus of 0.2 it becomes 0.3.
-        playerShooting.cooldown = playerShooting.cooldown - (activeBoost.BoostSpeedShooting + activeBoost.BoostSpeedShooting) / 2f ;
+        playerShooting.cooldown = playerShooting.cooldown - activeBoost.BoostSpeedShooting;
         // The timer uses real time, so pausing through timeScale does not pause the boost.
         StartCoroutine(GetBackNormalTrunk());
 
@@ -133,7 +130,6 @@ public class BoostsI : MonoBehaviour
         if (normalProjectile != null)
         {
             playerShooting.recoil = null;
-            playerShooting.projectile = null;
         }
 
 

@@ -60,10 +60,7 @@ public class PTURBoostBullet : MonoBehaviour
     public void AvoidSystem()
     {
 
-        Transform position = transform;
-        Transform sidewaynegative = transform;
-
-        if (Physics.Raycast(position.position + transform.right * 1f, transform.forward, out hit, range))
+        if (Physics.Raycast(transform.position + transform.right * 1f, transform.forward, out hit, range))
         {
             if (hit.collider.gameObject.CompareTag("Obstacles") || hit.collider.gameObject.CompareTag("Player"))
             {
@@ -73,7 +70,7 @@ public class PTURBoostBullet : MonoBehaviour
                 transform.Rotate(Vector3.left * Time.deltaTime * rotationSpeed);
             }
         }
-        if (Physics.Raycast( sidewaynegative.position - transform.right * 1f, transform.forward, out hit, range))
+        if (Physics.Raycast( transform.position - transform.right * 1f, transform.forward, out hit, range))
         {
             if (hit.collider.gameObject.CompareTag("Obstacles") || hit.collider.gameObject.CompareTag("Player"))
             {

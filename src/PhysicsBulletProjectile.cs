@@ -100,7 +100,7 @@ public class PhysicsBulletProjectile : MonoBehaviour
         // clone, which marks where the target stood when fired.
         gbNull = Instantiate(gbNull, target.position, target.rotation);
 
-        GameObject bulletGO = (GameObject)Instantiate(projectile, firePoint.position, firePoint.rotation);
+        GameObject bulletGO = Instantiate(projectile, firePoint.position, firePoint.rotation);
         Rigidbody rb = bulletGO.GetComponent<Rigidbody>();
 
         // Impulse along up plus forward sends the shell at about 45 degrees; with speed 25 the

@@ -11,7 +11,7 @@ using System.IO; // FileSteam
 public static class SaveLoadManager
 {
     // Save Score 
-    public static void SaveScore(System.Collections.Generic.IDictionary<string, int> playerScore)
+    public static void SaveScore(IDictionary<string, int> playerScore)
     {
         //Application.persistentDataPath is a string, so if you wanted you can put that into debug.log if you want to know where save games are located
         FileStream saveFile = new FileStream(Application.persistentDataPath + "/score.save", FileMode.Create); //you can call it anything you want
@@ -34,9 +34,9 @@ public static class SaveLoadManager
     }
 
     // Load Score
-    public static System.Collections.Generic.IDictionary<string, int> LoadScore()
+    public static IDictionary<string, int> LoadScore()
     {
-        System.Collections.Generic.IDictionary<string, int> playerScore = null;
+        IDictionary<string, int> playerScore = null;
         if (File.Exists(Application.persistentDataPath + "/score.save"))
         {
             FileStream saveFile = new FileStream(Application.persistentDataPath + "/score.save", FileMode.Open);
@@ -48,7 +48,7 @@ public static class SaveLoadManager
                 // dictionary.
                 if (count >= 0)
                 {
-                    playerScore = new System.Collections.Generic.Dictionary<string, int>();
+                    playerScore = new Dictionary<string, int>();
                     for (int i = 0; i < count; i++)
                     {
                         string key = reader.ReadString();
@@ -71,7 +71,7 @@ public static class SaveLoadManager
         {
             // Without a save file the result holds key "1" with score 0, so callers get a
             // dictionary rather than null.
-            playerScore = new System.Collections.Generic.Dictionary<string, int>();
+            playerScore = new Dictionary<string, int>();
             // A initializer is required in Dictionary because this will be called even not having save file 
             playerScore.Add("1", 0);
         }

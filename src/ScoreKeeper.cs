@@ -18,7 +18,7 @@ public class ScoreKeeper : MonoBehaviour
 
     public Health healthPoint;
     public GameController WM; // Wave Manager
-    public System.Collections.Generic.IDictionary<string, int> playerScore;
+    public IDictionary<string, int> playerScore;
     public int TotalScore { get; private set; }
 
     // Accessor
@@ -78,7 +78,7 @@ public class ScoreKeeper : MonoBehaviour
     {
         if (playerScore == null)
         {
-            playerScore = new System.Collections.Generic.Dictionary<string, int>();
+            playerScore = new Dictionary<string, int>();
         }
     }
 
@@ -96,7 +96,6 @@ public class ScoreKeeper : MonoBehaviour
         {
             return 0;
         }
-        var tempPlayerScore = SaveLoadManager.LoadScore();
         return playerScore[sceneName];
     }
 

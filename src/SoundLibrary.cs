@@ -5,7 +5,7 @@ using UnityEngine;
 public class SoundLibrary : MonoBehaviour
 {
     public SoundGroup[] soundGroups;
-    private System.Collections.Generic.IDictionary<string, AudioClip[]> groupDictionary = new System.Collections.Generic.Dictionary<string, AudioClip[]>();
+    private IDictionary<string, AudioClip[]> groupDictionary = new Dictionary<string, AudioClip[]>();
 
     private void Awake()
     {
