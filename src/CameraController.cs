@@ -61,7 +61,7 @@ public class CameraController : MonoBehaviour {
         {                       
             // With a delay of 0.12 at 60 fps the lerp factor is about 0.002 per frame, so the
             // camera trails well behind the player.
-            float movement = cameraLerpDelay * Time.deltaTime;
+            float lerpFactor = cameraLerpDelay * Time.deltaTime;
             if (lookAt != null)
             {
                 Vector3 look = lookAt.position;
@@ -71,19 +71,19 @@ public class CameraController : MonoBehaviour {
                 {                    
                     look.x = Mathf.Clamp(look.x, leftMaxPosition, rightMaxPosition);
                     look.z = Mathf.Clamp(look.z, backMaxPosotion, forwardMaxPosition);
-                    transform.position = Vector3.Lerp(transform.position, look + startOffset, movement);
+                    transform.position = Vector3.Lerp(transform.position, look + startOffset, lerpFactor);
                 }
                 else if (look.z >= forwardMaxPosition || look.z <= backMaxPosotion)
                 {
                     look.x = Mathf.Clamp(look.x, leftMaxPosition, rightMaxPosition);
                     look.z = Mathf.Clamp(look.z, backMaxPosotion, forwardMaxPosition);
-                    transform.position = Vector3.Lerp(transform.position, look + startOffset, movement);
+                    transform.position = Vector3.Lerp(transform.position, look + startOffset, lerpFactor);
                 }
                 #endregion
 
                 else
                 {
-                    transform.position = Vector3.Lerp(transform.position, look + startOffset, movement);
+                    transform.position = Vector3.Lerp(transform.position, look + startOffset, lerpFactor);
                 }
             }
             yield return null;
